@@ -61,9 +61,9 @@ namespace SolmeVik.Update.Properties
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
         internal static System.Globalization.CultureInfo Culture { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return resourceCulture; } [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] set { resourceCulture = value; } }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap GetIconBitmap() { return default(System.Drawing.Bitmap); }
+        internal static System.Drawing.Bitmap GetIconBitmap() { return (System.Drawing.Bitmap)ResourceManagerInstance.GetObject("Icon", resourceCulture); }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap GetImageBitmap() { return default(System.Drawing.Bitmap); }
+        internal static System.Drawing.Bitmap GetImageBitmap() { return (System.Drawing.Bitmap)ResourceManagerInstance.GetObject("Image", resourceCulture); }
     }
 }
 
@@ -93,6 +93,20 @@ namespace SolmeVik.Update.Properties
 
 namespace SolmeVik.Update.ServiceReference1
 {
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.ServiceContractAttribute(ConfigurationName = "ServiceReference1.IFileUploader")]
+    public interface IFileUploader
+    {
+        [System.ServiceModel.OperationContractAttribute(Action = "http://tempuri.org/IFileUploader/UploadFile", ReplyAction = "http://tempuri.org/IFileUploader/UploadFileResponse")]
+        string UploadFile(byte[] f, string fileName, string dirName);
+        [System.ServiceModel.OperationContractAttribute(Action = "http://tempuri.org/IFileUploader/UploadFile", ReplyAction = "http://tempuri.org/IFileUploader/UploadFileResponse")]
+        System.Threading.Tasks.Task<string> UploadFileAsync(byte[] f, string fileName, string dirName);
+        [System.ServiceModel.OperationContractAttribute(Action = "http://tempuri.org/IFileUploader/DownloadUpdateFile", ReplyAction = "http://tempuri.org/IFileUploader/DownloadUpdateFileResponse")]
+        byte[] DownloadUpdateFile(string systemName, string version, string fileName);
+        [System.ServiceModel.OperationContractAttribute(Action = "http://tempuri.org/IFileUploader/DownloadUpdateFile", ReplyAction = "http://tempuri.org/IFileUploader/DownloadUpdateFileResponse")]
+        System.Threading.Tasks.Task<byte[]> DownloadUpdateFileAsync(string systemName, string version, string fileName);
+    }
+
     /// <summary>
     /// Every operation forwards straight to the WCF channel, so faults and communication errors
     /// from the service reach the caller unchanged.

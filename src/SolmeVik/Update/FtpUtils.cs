@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
 using System.Runtime.CompilerServices;
 
 namespace SolmeVik.Update
@@ -28,23 +30,42 @@ namespace SolmeVik.Update
 		}
 
         /// <summary>
-        /// Always reports success and never inspects its arguments.
+        /// True where url answers a listing with these credentials, false on a WebException.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool IsValidConnection(string url, string user, string password)
         {
+            try
+            {
+                var request = (FtpWebRequest)WebRequest.Create(url);
+                request.Method = WebRequestMethods.Ftp.ListDirectory;
+                request.Credentials = new NetworkCredential(user, password);
+                request.GetResponse().Close();
+            }
+            catch (WebException)
+            {
+                return false;
+            }
             return true;
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public static string Upload(string ftpPath, string fileName)
         {
-            return null;
+            var request = CreateRequest(ftpPath, Path.GetFileName(fileName), WebRequestMethods.Ftp.UploadFile);
+            byte[] data = File.ReadAllBytes(fileName);
+            using (var stream = request.GetRequestStream())
+                stream.Write(data, 0, data.Length);
+            using (var response = (FtpWebResponse)request.GetResponse())
+                return response.StatusDescription;
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public static void DownloadFile(string ftpPath, string fileName, string outFileName)
         {
+            using (var response = CreateRequest(ftpPath, fileName, WebRequestMethods.Ftp.DownloadFile).GetResponse())
+            using (var output = File.Create(outFileName))
+                response.GetResponseStream().CopyTo(output);
         }
 
 		/// <summary>
@@ -53,7 +74,29 @@ namespace SolmeVik.Update
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public static List<string> GetFileList(string ftpPath)
         {
-            return null;
+            try
+            {
+                using (var response = CreateRequest(ftpPath, "", WebRequestMethods.Ftp.ListDirectory).GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    var names = new List<string>();
+                    for (string line; (line = reader.ReadLine()) != null; )
+                        if (line.Length > 0) names.Add(line);
+                    return names;
+                }
+            }
+            catch (WebException)
+            {
+                return null;
+            }
+        }
+
+        private static FtpWebRequest CreateRequest(string ftpPath, string name, string method)
+        {
+            var request = (FtpWebRequest)WebRequest.Create(string.Format("ftp://{0}:{1}/{2}/{3}", FTPServer, FTPport, ftpPath, name));
+            request.Method = method;
+            request.Credentials = new NetworkCredential(FTPUser, FTPPassword);
+            return request;
         }
     }
 }

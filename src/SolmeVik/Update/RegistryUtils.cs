@@ -24,9 +24,17 @@ namespace SolmeVik.Update
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-        public static string GetRegistryKeyValue(RegistryHive pRegistryHive, string pKeyName, string pValueName, string pDefaultValue) { return null; }
+        public static string GetRegistryKeyValue(RegistryHive pRegistryHive, string pKeyName, string pValueName, string pDefaultValue)
+        {
+            using (var key = RegistryKey.OpenBaseKey(pRegistryHive, RegistryView.Default).OpenSubKey(CONST_ROOT_KEY + "\\" + CompanyName + "\\" + pKeyName))
+                return key == null ? pDefaultValue : System.Convert.ToString(key.GetValue(pValueName, pDefaultValue));
+        }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-        public static void SetRegistryKeyValue(RegistryHive pRegistryHive, string pKeyName, string pValueName, string pValue) { }
+        public static void SetRegistryKeyValue(RegistryHive pRegistryHive, string pKeyName, string pValueName, string pValue)
+        {
+            using (var key = RegistryKey.OpenBaseKey(pRegistryHive, RegistryView.Default).CreateSubKey(CONST_ROOT_KEY + "\\" + CompanyName + "\\" + pKeyName))
+                key.SetValue(pValueName, pValue);
+        }
 	}
 }
