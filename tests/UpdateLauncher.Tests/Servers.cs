@@ -14,6 +14,11 @@ using Xunit;
 
 namespace UpdateLauncher.Tests
 {
+    [CollectionDefinition("Servers")]
+    public class ServersCollection : ICollectionFixture<Servers>
+    {
+    }
+
     /// <summary>Debian's pyftpdlib and the update service's stand-in, serving one temporary folder.</summary>
     public sealed class Servers : IDisposable
     {

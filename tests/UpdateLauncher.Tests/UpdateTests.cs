@@ -7,7 +7,8 @@ using Xunit;
 
 namespace UpdateLauncher.Tests
 {
-    public class UpdateTests : IClassFixture<Servers>
+    [Collection("Servers")]
+    public class UpdateTests
     {
         private readonly Servers servers;
 
