@@ -66,6 +66,12 @@ namespace UpdateLauncher.Tests
             return thread;
         }
 
+        /// <summary>Raises an event of the control as a user would, through its protected On... method on its UI thread.</summary>
+        public static void Raise(Control control, string method, EventArgs e)
+        {
+            control.Invoke(new Action(() => typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e })));
+        }
+
         public static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);

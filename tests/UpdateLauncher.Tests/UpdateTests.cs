@@ -73,7 +73,7 @@ namespace UpdateLauncher.Tests
             var form = new UpdateProcessForm("9.9", "Demo", Servers.Temp());
             var thread = Servers.Show(form);
             Control header = Servers.Field<Control>(form, "lblHeader");
-            Action<string, int, int> mouse = (name, x, y) => form.Invoke(new Action(() => typeof(Control).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(header, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) })));
+            Action<string, int, int> mouse = (name, x, y) => Servers.Raise(header, name, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
             var start = form.Location;
 
             mouse("OnMouseDown", 10, 10);
@@ -82,7 +82,7 @@ namespace UpdateLauncher.Tests
             mouse("OnMouseMove", 80, 80);
 
             Assert.Equal(new System.Drawing.Point(start.X + 20, start.Y + 15), form.Location);
-            form.Invoke(new Action(() => typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Servers.Field<Control>(form, "picClose"), new object[] { EventArgs.Empty })));
+            Servers.Raise(Servers.Field<Control>(form, "picClose"), "OnClick", EventArgs.Empty);
             Assert.True(thread.Join(10000));
         }
     }
