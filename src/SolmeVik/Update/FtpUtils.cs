@@ -69,7 +69,7 @@ namespace SolmeVik.Update
         }
 
 		/// <summary>
-		/// The shown body returns null, not an empty list, so callers must check for null.
+		/// Returns null, not an empty list, where the folder cannot be listed; callers must check for null.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public static List<string> GetFileList(string ftpPath)
